@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Lives for 100 frames, so its range depends on frame rate.
+/// </summary>
+[Serializable]
+public class projectile : MonoBehaviour
+{
+    public Rigidbody2D rb;
+    public int age;
+    public GameObject splode;
+
+    public projectile() => age = 100;
+
+    public virtual void Start()
+    {
+    }
+
+    public virtual void Update()
+    {
+        this.age--;
+        if (age <= 0) Destroy(this.gameObject);
+    }
+
+    public virtual void OnCollisionEnter2D(Collision2D col)
+    {
+        // Deals 10 damage to every client's copy of the enemy, then spawns the effect and removes
+        // itself.
+        if (col.gameObject.tag == "Enemy")
+        {
+            ((PhotonView) col.gameObject.GetComponent(typeof(PhotonView))).RPC("damage", PhotonTargets.All, 10);
+            Instantiate(splode, transform.position, Quaternion.identity);
+            Destroy(this.gameObject);
+        }
+    }
+}

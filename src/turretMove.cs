@@ -1,0 +1,150 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class turretMove : MonoBehaviour
+{
+    public GameObject Bullet;
+
+    public Rigidbody2D rb;
+
+    public int speed;
+
+    public int shot_delay;
+
+    public float max_angle;
+
+    public float min_angle;
+
+    public int shots;
+
+    public float spread;
+
+    public bool isOccupied;
+
+    public GameObject Net;
+
+    public virtual void Start()
+    {
+        shot_delay = speed;
+        Net = GameObject.Find("Net");
+    }
+
+    public virtual void Update()
+    {
+    }
+
+    public virtual void move(Vector2 mvmt, object green)
+    {
+        Vector3 eulerAngles = default(Vector3);
+        // Input direction in degrees, offset by the body's rotation so it is relative to the body;
+        // no turn is applied for zero input, since Atan2(0, 0) gives 0.
+        float num = Mathf.Atan2(mvmt.y, mvmt.x) * 180 / (float)Mathf.PI;
+        num += rb.rotation;
+        if (mvmt != Vector2.zero)
+        {
+            // Turns at most 2 degrees per call, so turn rate depends on how often move is called.
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(new Vector3(0, 0, num)), 2);
+        }
+
+        int num2;
+        if (max_angle > min_angle)
+        {
+            if (transform.localRotation.eulerAngles.z < min_angle)
+            {
+                float max = min_angle;
+                Quaternion localRotation = transform.localRotation;
+                eulerAngles = localRotation.eulerAngles;
+                eulerAngles.z = max;
+                localRotation.eulerAngles = eulerAngles;
+                transform.localRotation = localRotation;
+            }
+            else if (transform.localRotation.eulerAngles.z > max_angle)
+            {
+                float max = max_angle;
+                Quaternion localRotation2 = transform.localRotation;
+                eulerAngles = localRotation2.eulerAngles;
+                eulerAngles.z = max;
+                localRotation2.eulerAngles = eulerAngles;
+                transform.localRotation = localRotation2;
+            }
+        }
+        else if (!(transform.localRotation.eulerAngles.z >= min_angle) && !(transform.localRotation.eulerAngles.z <= (max_angle + min_angle) / 2))
+        {
+            float max = min_angle;
+            Quaternion localRotation3 = transform.localRotation;
+            eulerAngles = localRotation3.eulerAngles;
+            eulerAngles.z = max;
+            localRotation3.eulerAngles = eulerAngles;
+            transform.localRotation = localRotation3;
+        }
+        else if (!(transform.localRotation.eulerAngles.z <= max_angle) && !(transform.localRotation.eulerAngles.z >= (max_angle + min_angle) / 2))
+        {
+            float max = max_angle;
+            Quaternion localRotation4 = transform.localRotation;
+            eulerAngles = localRotation4.eulerAngles;
+            eulerAngles.z = max;
+            localRotation4.eulerAngles = eulerAngles;
+            transform.localRotation = localRotation4;
+        }
+
+        // shot_delay counts calls to move, not seconds; with speed 10 a volley is possible at most
+        // once per 11 calls.
+        if (shot_delay <= 0)
+        {
+            if (RuntimeServices.ToBool(green))
+            {
+                num2 = 0;
+                while (num2 < shots)
+                {
+                    ((PhotonView)GetComponent(typeof(PhotonView))).RPC("fire", PhotonTargets.All, transform.position + transform.right, transform.rotation * Quaternion.AngleAxis(UnityEngine.Random.Range(0f - spread, spread), Vector3.forward));
+                    num2++;
+                }
+
+                // The delay resets only after a volley; it stays at zero while green is false.
+                shot_delay = speed;
+            }
+        }
+        else
+        {
+            shot_delay--;
+        }
+    }
+
+    [PunRPC]
+    public virtual void fire(Vector3 pos, Quaternion rot)
+    {
+        GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Bullet, pos, rot);
+        ((Rigidbody2D)obj.GetComponent(typeof(Rigidbody2D))).velocity = rb.GetPointVelocity(transform.position) + (Vector2)(obj.transform.rotation * (Vector3)Vector2.right * 10f);
+    }
+
+    [PunRPC]
+    public virtual void occupy()
+    {
+        isOccupied = true;
+    }
+
+    [PunRPC]
+    public virtual void unOccupy()
+    {
+        isOccupied = false;
+    }
+
+    public virtual void OnPhotonSerializeView(PhotonStream stream, object info)
+    {
+        if (stream.isWriting)
+        {
+            // Only local rotation is synced; the body's own movement is not sent here.
+            stream.SendNext(transform.localRotation);
+        }
+        else
+        {
+            transform.localRotation = (Quaternion)stream.ReceiveNext();
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}
