@@ -143,7 +143,7 @@ public static class Host
         var enemy = Prefab(new GameObject("testEnemy") { tag = "Enemy" });
         var buzzer = enemy.AddComponent<BuzzerScript>();
         (buzzer.body, buzzer.n, buzzer.enemyBullet, buzzer.splode) = (Body(enemy, 1, 0.5f), enemy.AddComponent<PhotonView>(), enemyBullet, splode);
-        (buzzer.enabled, buzzer.maxV, buzzer.fireRate) = (false, 8, 10);
+        (buzzer.enabled, buzzer.maxV, buzzer.fireRate) = (false, 12, 10);
         PhotonNetwork.prefabs["testEnemy"] = enemy;
 
         Obj("Net", null, 0, 0).AddComponent<netJs>();

@@ -45,8 +45,8 @@ public class BasicAIMovement : MonoBehaviour
 		positionMagnitude = Mathf.Sqrt(Mathf.Pow(((playerPosition.x + xOffset) - thisPosition.x),2f) + Mathf.Pow((playerPosition.y + yOffset) - thisPosition.y,2f));
 		//Calculate rate of approach (also calculate the angle of approach)
 		double approachRate = maxV*(1-Mathf.Exp(-positionMagnitude/5))-1;
-		// Adding pi reverses the bearing so it points from the hold point back to this ship.
-		float dirApproach = Mathf.Atan2(playerPosition.y + yOffset - thisPosition.y, playerPosition.x + xOffset - thisPosition.x) + (float) System.Math.PI;
+		// The bearing from this ship to the hold point.
+		float dirApproach = Mathf.Atan2(playerPosition.y + yOffset - thisPosition.y, playerPosition.x + xOffset - thisPosition.x);
 
 		//Fetch angle manipulation for the AI
 		float currentRot = 2 * (float) System.Math.PI * this.transform.rotation.eulerAngles.z /360;

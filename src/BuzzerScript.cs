@@ -91,9 +91,8 @@ public class BuzzerScript : MonoBehaviour
 		adj = adjust;
 		castdist = hit.distance;
 		other = maxV*(1-Mathf.Exp(-positionMagnitude/5))-1;
-		// Flipped by pi like the steering bearing; dirApproach2 below is the unflipped bearing to
-		// the player itself.
-		float dirApproach = Mathf.Atan2(playerPosition.y + yOffset - thisPosition.y, playerPosition.x + xOffset - thisPosition.x) + (float) System.Math.PI;
+		// The bearing to the hold point steers; dirApproach2 is the bearing to the player itself.
+		float dirApproach = Mathf.Atan2(playerPosition.y + yOffset - thisPosition.y, playerPosition.x + xOffset - thisPosition.x);
 		float dirApproach2 = Mathf.Atan2(playerPosition.y - thisPosition.y, playerPosition.x - thisPosition.x); 
 
 		//Fetch angle manipulation for the AI
