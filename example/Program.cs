@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public static class Host
 {
     public static string scene;
-    public static int frame;
+    static int frame;
 
     public static void Main()
     {

@@ -42,7 +42,8 @@ public class PhotonView : Behaviour
 public static class PhotonNetwork
 {
     public static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
-    public static string gameVersion, room;
+    public static string gameVersion;
+    static string room;
     public static ClientState connectionStateDetailed;
     public static bool connected => connectionStateDetailed != ClientState.Disconnected;
 
