@@ -2,7 +2,6 @@
 // line a frame from standard input, runs the engine's frames and prints what a player would see.
 using System;
 using System.Globalization;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,11 +20,11 @@ public static class Host
     public static void Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        int count = words.Length > 0 && int.TryParse(words[0], out count) ? count : 1;
-        if (words.Length > 0 && int.TryParse(words[0], out _)) words = words[1..];
+        int count = 1;
+        if (words.Length > 0 && int.TryParse(words[0], out count)) words = words[1..];
+        else count = 1;
         for (int n = 0; n < count; n++)
         {
-            var held = words.ToList();
             var touches = new System.Collections.Generic.List<Touch>();
             for (int i = 0; i < words.Length; i++)
             {
@@ -33,7 +32,7 @@ public static class Host
                 if (words[i] == "touch") touches.Add(new Touch { position = new Vector2(Number(words[i + 1]), Number(words[i + 2])) });
                 if (words[i] == "click") GameObject.Find(words[i + 1])?.GetComponent<Button>()?.onClick();
             }
-            Input.Set(held.ToArray());
+            Input.Set(words);
             Input.touches = touches.ToArray();
             Engine.Frame();
             frame++;
@@ -95,20 +94,21 @@ public static class Host
         return g;
     }
 
-    static Rigidbody2D Body(GameObject g, float mass, float radius, bool trigger = false)
+    static Rigidbody2D Body(GameObject g, float mass, float radius)
     {
-        var c = g.AddComponent<CircleCollider2D>();
-        (c.radius, c.isTrigger) = (radius, trigger);
+        Circle(g, radius, false);
         var body = g.AddComponent<Rigidbody2D>();
         body.mass = mass;
         return body;
     }
 
-    static void Trigger(GameObject g, float radius)
+    static void Circle(GameObject g, float radius, bool trigger)
     {
         var c = g.AddComponent<CircleCollider2D>();
-        (c.radius, c.isTrigger) = (radius, true);
+        (c.radius, c.isTrigger) = (radius, trigger);
     }
+
+    static void Trigger(GameObject g, float radius) => Circle(g, radius, true);
 
     static GameObject Effect(float duration)
     {

@@ -21,7 +21,7 @@ namespace UnityEngine
             return all;
         }
 
-        public static IEnumerable<T> Components<T>() => All().SelectMany(g => g.components.OfType<T>()).ToList();
+        public static List<T> Components<T>() => All().SelectMany(g => g.components.OfType<T>()).ToList();
 
         internal static void Destroy(Object o) => destroyed.Add(o);
 
@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             Physics2D.Step();
             foreach (var p in Components<ParticleSystem>()) p.time += deltaTime;
-            var behaviours = Components<MonoBehaviour>().ToList();
+            var behaviours = Components<MonoBehaviour>();
             foreach (var b in behaviours.Where(b => b.enabled && !b.started))
             {
                 b.started = true;
