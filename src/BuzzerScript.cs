@@ -41,9 +41,9 @@ public class BuzzerScript : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// Any position at or left of x = 116 is snapped to (107, -5).
+		// Any position at or left of x = 116 is put back at (117, -5).
 		if(transform.position.x <= 116)
-			transform.position = new Vector3(107, -5, transform.position.z);
+			transform.position = new Vector3(117, -5, transform.position.z);
 		if(Input.GetKeyDown(KeyCode.P))
 		{
 			n.RPC ("damage", PhotonTargets.All, 100);
@@ -125,8 +125,8 @@ public class BuzzerScript : MonoBehaviour
 		fireTimer--;
 		if(fireTimer == 0)
 		{
-			// The range check uses distance to the player itself, not to the hold point.
-			if(inPosition(Mathf.Sqrt(Mathf.Pow(((playerPosition.x) - thisPosition.x),2f) + Mathf.Pow((playerPosition.y) - thisPosition.y,2f))))
+			// Only the owner fires; the range check uses distance to the player itself, not to the hold point.
+			if(n.isMine && inPosition(Mathf.Sqrt(Mathf.Pow(((playerPosition.x) - thisPosition.x),2f) + Mathf.Pow((playerPosition.y) - thisPosition.y,2f))))
 				n.RPC("fireProjectile", PhotonTargets.All, dirApproach2);
 			fireTimer = fireRate;
 		}

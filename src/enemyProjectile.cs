@@ -40,7 +40,10 @@ public class enemyProjectile : MonoBehaviour
 
 			// Destroy is deferred to frame end, so the lines after still run.
 			Destroy(gameObject);
-			((PhotonView)col.transform.parent.GetChild(0).gameObject.GetComponent(typeof(PhotonView))).RPC("damage", PhotonTargets.All, 1);
+			// Every client has its own copy of this bullet; only the truck owner's copy sends the damage.
+			PhotonView truckView = (PhotonView)col.transform.parent.GetChild(0).gameObject.GetComponent(typeof(PhotonView));
+			if(truckView.isMine)
+				truckView.RPC("damage", PhotonTargets.All, 1);
 			print(((truckMove)col.transform.parent.GetChild(0).gameObject.GetComponent(typeof(truckMove))).truckHealth);
 		}
 	}

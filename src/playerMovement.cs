@@ -119,14 +119,15 @@ public class playerMovement : MonoBehaviour
                               .isOccupied) || (i > 1 &&
                                                !((turretMove) this.stations[i].gameObject.GetComponent(
                                                    typeof(turretMove))).isOccupied)) || i == 1) station = i;
+                    else continue;
 
-                    // The occupy RPC is sent even when the station was already occupied and not
-                    // taken, which keeps it marked occupied.
+                    // Only the station taken gets the occupy RPC; the rest stay free.
                     if (i == 0) engine.RPC("occupy", PhotonTargets.All);
                     else
                     {
                         if (i > 1) ((PhotonView)this.stations[i].gameObject.GetComponent(typeof(PhotonView))).RPC("occupy", PhotonTargets.All);
                     }
+                    break;
                 }
             }
 
@@ -285,7 +286,7 @@ public class playerMovement : MonoBehaviour
                 Camera.main.transform.position = camTransform;
 
                 Camera.main.transform.position = Camera.main.transform.position - this.left.transform.up * 5;
-                Camera.main.transform.rotation = Quaternion.AngleAxis(right.rotation, Vector3.forward);
+                Camera.main.transform.rotation = Quaternion.AngleAxis(left.rotation, Vector3.forward);
             }
             else if (station == 4)
             {
@@ -299,7 +300,7 @@ public class playerMovement : MonoBehaviour
                 Camera.main.transform.position = camTransform;
 
                 Camera.main.transform.position = Camera.main.transform.position + this.right.transform.right * 3;
-                Camera.main.transform.rotation = Quaternion.AngleAxis(left.rotation, Vector3.forward);
+                Camera.main.transform.rotation = Quaternion.AngleAxis(right.rotation, Vector3.forward);
             }
         }
 

@@ -25,11 +25,12 @@ public class projectile : MonoBehaviour
 
     public virtual void OnCollisionEnter2D(Collision2D col)
     {
-        // Deals 10 damage to every client's copy of the enemy, then spawns the effect and removes
-        // itself.
+        // The enemy owner's copy deals 10 damage to every client's copy of the enemy; each copy
+        // spawns the effect and removes itself.
         if (col.gameObject.tag == "Enemy")
         {
-            ((PhotonView) col.gameObject.GetComponent(typeof(PhotonView))).RPC("damage", PhotonTargets.All, 10);
+            PhotonView enemyView = (PhotonView) col.gameObject.GetComponent(typeof(PhotonView));
+            if (enemyView.isMine) enemyView.RPC("damage", PhotonTargets.All, 10);
             Instantiate(splode, transform.position, Quaternion.identity);
             Destroy(this.gameObject);
         }

@@ -92,6 +92,11 @@ public class GameTests
         Assert.Equal(90, enemy.health);
         Assert.Single(Engine.Components<autoKill>());
         Assert.DoesNotContain(bullet, Engine.All());
+        // Another client's copy of the enemy is hit by this client's copy of the bullet.
+        enemy.n.isMine = false;
+        Spawn(prefab, enemy.transform.position);
+        Host.Run("");
+        Assert.Equal(90, enemy.health);
         Host.Run("P");
         Assert.Equal(0, Truck.enemyCount);
         Assert.Empty(Engine.Components<BuzzerScript>());
@@ -121,10 +126,21 @@ public class GameTests
     {
         Play();
         Host.Run("B");
-        var enemy = Engine.Components<BuzzerScript>().Single().transform;
+        Host.Run("");
+        var buzzer = Engine.Components<BuzzerScript>().Single();
+        var enemy = buzzer.transform;
+        // A hold point within firing range; Start draws one at random, some out of range.
+        (buzzer.relativeXOffset, buzzer.relativeYOffset, buzzer.n.isMine) = (8, -5, false);
         Host.Run("400");
         Assert.True((enemy.position - Cabin.position).magnitude < 15);
+        Assert.Equal(100, Truck.truckHealth);
+        buzzer.n.isMine = true;
+        Host.Run("100");
         Assert.True(Truck.truckHealth < 100);
+        // Past the left edge it is put back at (117, -5) and flies on from there.
+        enemy.position = new Vector3(110, 0);
+        Host.Run("200");
+        Assert.True(enemy.position.x > 120);
     }
 
     [Fact]
@@ -136,6 +152,11 @@ public class GameTests
         Host.Run("");
         Assert.Equal(99, Truck.truckHealth);
         Assert.Single(Engine.Components<autoKill>());
+        // Another client owns the truck: its own copy of the bullet sends the damage.
+        Cabin.GetComponent<PhotonView>().isMine = false;
+        Spawn(prefab, GameObject.Find("Truck").transform.GetChild(1).position);
+        Host.Run("");
+        Assert.Equal(99, Truck.truckHealth);
         Truck.truckHealth = 40;
         Host.Run("20");
         var bar = Truck.healthbar;

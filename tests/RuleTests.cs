@@ -60,6 +60,14 @@ public class RuleTests
         Host.Run("");
         Host.Run("E");
         Assert.Equal(-1, Walk.station);
+        // Touching two free turrets at once takes the first, and the other stays free.
+        turret.isOccupied = false;
+        ((CircleCollider2D)Walk.stations[2]).radius = ((CircleCollider2D)Walk.stations[4]).radius = 0.6f;
+        Player.transform.position = (Walk.stations[2].transform.position + Walk.stations[4].transform.position) / 2;
+        Host.Run("");
+        Host.Run("E");
+        Assert.Equal(2, Walk.station);
+        Assert.False(Walk.stations[4].GetComponent<turretMove>().isOccupied);
     }
 
     [Fact]
