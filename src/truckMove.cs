@@ -1,7 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 /// <summary>
 /// Runs on every client's copy of the cabin: health bar, enemy spawning and wheel forces.
@@ -45,7 +43,7 @@ public class truckMove : MonoBehaviour
     {
 
         // Eases the bar toward health/100, so at 50 health it reaches 0.5 over several frames.
-        hscale = Mathf.Lerp(hscale, UnityBuiltins.parseFloat(this.truckHealth) / 100f, 0.1f);
+        hscale = Mathf.Lerp(hscale, this.truckHealth / 100f, 0.1f);
         float barWidth = hscale * Camera.main.orthographicSize / 7;
 
         Vector3 barScale = this.healthbar.transform.localScale;
@@ -141,8 +139,8 @@ public class truckMove : MonoBehaviour
         }
         else
         {
-            wheelSpin = RuntimeServices.UnboxSingle(stream.ReceiveNext());
-            wheelAngle = RuntimeServices.UnboxSingle(stream.ReceiveNext());
+            wheelSpin = (float)stream.ReceiveNext();
+            wheelAngle = (float)stream.ReceiveNext();
         }
     }
 }

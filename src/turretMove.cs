@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [Serializable]
@@ -35,7 +34,7 @@ public class turretMove : MonoBehaviour
     {
     }
 
-    public virtual void move(Vector2 mvmt, object green)
+    public virtual void move(Vector2 mvmt, bool green)
     {
         Vector3 eulerAngles = default(Vector3);
         // Input direction in degrees, offset by the body's rotation so it is relative to the body;
@@ -93,7 +92,7 @@ public class turretMove : MonoBehaviour
         // once per 11 calls.
         if (shot_delay <= 0)
         {
-            if (RuntimeServices.ToBool(green))
+            if (green)
             {
                 num2 = 0;
                 while (num2 < shots)
