@@ -36,56 +36,51 @@ public class turretMove : MonoBehaviour
 
     public virtual void move(Vector2 mvmt, bool green)
     {
-        Vector3 eulerAngles = default(Vector3);
+        Vector3 eulerAngles;
         // Input direction in degrees, offset by the body's rotation so it is relative to the body;
         // no turn is applied for zero input, since Atan2(0, 0) gives 0.
-        float num = Mathf.Atan2(mvmt.y, mvmt.x) * 180 / (float)Mathf.PI;
-        num += rb.rotation;
+        float angle = Mathf.Atan2(mvmt.y, mvmt.x) * 180 / Mathf.PI;
+        angle += rb.rotation;
         if (mvmt != Vector2.zero)
         {
             // Turns at most 2 degrees per call, so turn rate depends on how often move is called.
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(new Vector3(0, 0, num)), 2);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(new Vector3(0, 0, angle)), 2);
         }
 
-        int num2;
         if (max_angle > min_angle)
         {
             if (transform.localRotation.eulerAngles.z < min_angle)
             {
-                float max = min_angle;
                 Quaternion localRotation = transform.localRotation;
                 eulerAngles = localRotation.eulerAngles;
-                eulerAngles.z = max;
+                eulerAngles.z = min_angle;
                 localRotation.eulerAngles = eulerAngles;
                 transform.localRotation = localRotation;
             }
             else if (transform.localRotation.eulerAngles.z > max_angle)
             {
-                float max = max_angle;
-                Quaternion localRotation2 = transform.localRotation;
-                eulerAngles = localRotation2.eulerAngles;
-                eulerAngles.z = max;
-                localRotation2.eulerAngles = eulerAngles;
-                transform.localRotation = localRotation2;
+                Quaternion localRotation = transform.localRotation;
+                eulerAngles = localRotation.eulerAngles;
+                eulerAngles.z = max_angle;
+                localRotation.eulerAngles = eulerAngles;
+                transform.localRotation = localRotation;
             }
         }
-        else if (!(transform.localRotation.eulerAngles.z >= min_angle) && !(transform.localRotation.eulerAngles.z <= (max_angle + min_angle) / 2))
+        else if (transform.localRotation.eulerAngles.z < min_angle && transform.localRotation.eulerAngles.z > (max_angle + min_angle) / 2)
         {
-            float max = min_angle;
-            Quaternion localRotation3 = transform.localRotation;
-            eulerAngles = localRotation3.eulerAngles;
-            eulerAngles.z = max;
-            localRotation3.eulerAngles = eulerAngles;
-            transform.localRotation = localRotation3;
+            Quaternion localRotation = transform.localRotation;
+            eulerAngles = localRotation.eulerAngles;
+            eulerAngles.z = min_angle;
+            localRotation.eulerAngles = eulerAngles;
+            transform.localRotation = localRotation;
         }
-        else if (!(transform.localRotation.eulerAngles.z <= max_angle) && !(transform.localRotation.eulerAngles.z >= (max_angle + min_angle) / 2))
+        else if (transform.localRotation.eulerAngles.z > max_angle && transform.localRotation.eulerAngles.z < (max_angle + min_angle) / 2)
         {
-            float max = max_angle;
-            Quaternion localRotation4 = transform.localRotation;
-            eulerAngles = localRotation4.eulerAngles;
-            eulerAngles.z = max;
-            localRotation4.eulerAngles = eulerAngles;
-            transform.localRotation = localRotation4;
+            Quaternion localRotation = transform.localRotation;
+            eulerAngles = localRotation.eulerAngles;
+            eulerAngles.z = max_angle;
+            localRotation.eulerAngles = eulerAngles;
+            transform.localRotation = localRotation;
         }
 
         // shot_delay counts calls to move, not seconds; with speed 10 a volley is possible at most
@@ -94,11 +89,9 @@ public class turretMove : MonoBehaviour
         {
             if (green)
             {
-                num2 = 0;
-                while (num2 < shots)
+                for (int shot = 0; shot < shots; shot++)
                 {
-                    ((PhotonView)GetComponent(typeof(PhotonView))).RPC("fire", PhotonTargets.All, transform.position + transform.right, transform.rotation * Quaternion.AngleAxis(UnityEngine.Random.Range(0f - spread, spread), Vector3.forward));
-                    num2++;
+                    ((PhotonView)GetComponent(typeof(PhotonView))).RPC("fire", PhotonTargets.All, transform.position + transform.right, transform.rotation * Quaternion.AngleAxis(UnityEngine.Random.Range(-spread, spread), Vector3.forward));
                 }
 
                 // The delay resets only after a volley; it stays at zero while green is false.
@@ -114,8 +107,8 @@ public class turretMove : MonoBehaviour
     [PunRPC]
     public virtual void fire(Vector3 pos, Quaternion rot)
     {
-        GameObject obj = (GameObject)UnityEngine.Object.Instantiate(Bullet, pos, rot);
-        ((Rigidbody2D)obj.GetComponent(typeof(Rigidbody2D))).velocity = rb.GetPointVelocity(transform.position) + (Vector2)(obj.transform.rotation * (Vector3)Vector2.right * 10f);
+        GameObject obj = (GameObject)Instantiate(Bullet, pos, rot);
+        ((Rigidbody2D)obj.GetComponent(typeof(Rigidbody2D))).velocity = rb.GetPointVelocity(transform.position) + (Vector2)(obj.transform.rotation * Vector2.right * 10f);
     }
 
     [PunRPC]
@@ -141,9 +134,5 @@ public class turretMove : MonoBehaviour
         {
             transform.localRotation = (Quaternion)stream.ReceiveNext();
         }
-    }
-
-    public virtual void Main()
-    {
     }
 }
