@@ -25,7 +25,7 @@ public class playerMovement : MonoBehaviour
     /// -1 means walking freely; 0 drives the cabin, 1 only moves the camera to an overview, 2 to 5
     /// are turret stations.
     /// </summary>
-    public int station;
+    public int station = -1;
     public bool isInTouch;
     public bool wasInTouch;
     public bool validMoveTouch;
@@ -33,8 +33,6 @@ public class playerMovement : MonoBehaviour
     public bool green;
     public Sprite me;
     public GameObject sprite;
-
-    public playerMovement() => station = -1;
 
     /// <summary>
     /// Finds the HUD and truck by child index and tag, so the camera's first four children and the
@@ -54,7 +52,7 @@ public class playerMovement : MonoBehaviour
         this.cabin = this.truck.transform.GetChild(0).GetComponent<Rigidbody2D>();
         this.left = this.truck.transform.GetChild(1).GetComponent<Rigidbody2D>();
         this.right = this.truck.transform.GetChild(2).GetComponent<Rigidbody2D>();
-        this.engine = (PhotonView)((Component)this.cabin).GetComponent(typeof(PhotonView));
+        this.engine = (PhotonView)this.cabin.GetComponent(typeof(PhotonView));
         // Station indices are fixed by this order and are used by Update, enterStation and
         // moveCamera; reordering changes which camera branch and which RPC target each station
         // gets.
@@ -143,11 +141,9 @@ public class playerMovement : MonoBehaviour
     /// </summary>
     public virtual void redAndGreen(int t)
     {
-        if (!((Input.touches[t].position - (Vector2) Camera.main.WorldToScreenPoint(this.greenBttn.position)).magnitude >=
-              30))
+        if ((Input.touches[t].position - (Vector2) Camera.main.WorldToScreenPoint(this.greenBttn.position)).magnitude < 30)
             this.green = true;
-        if (!((Input.touches[t].position - (Vector2) Camera.main.WorldToScreenPoint(this.redBttn.position)).magnitude >=
-              30))
+        if ((Input.touches[t].position - (Vector2) Camera.main.WorldToScreenPoint(this.redBttn.position)).magnitude < 30)
             this.red = true;
     }
 
@@ -169,7 +165,7 @@ public class playerMovement : MonoBehaviour
             // Offsets are scaled by 1/50, so a touch 100 pixels from the pad gives length 2; 250
             // pixels or more (length 5) counts as off the pad and is tested as a button.
             mvmt = (Input.touches[t].position - (Vector2) Camera.main.WorldToScreenPoint(this.pad.position)) / 50f;
-            if (!(mvmt.magnitude >= 5))
+            if (mvmt.magnitude < 5)
                 touchIndex = t;
             else redAndGreen(t);
         }
@@ -189,7 +185,7 @@ public class playerMovement : MonoBehaviour
         if (Input.GetKey(KeyCode.S)) mvmt += Vector2.down;
         if (Input.GetKey(KeyCode.D)) mvmt += Vector2.right;
         // Example: W plus D gives (1,1), length 1.41, clamped to about (0.71,0.71).
-        if (!(mvmt.magnitude <= 1)) mvmt = mvmt.normalized;
+        if (mvmt.magnitude > 1) mvmt = mvmt.normalized;
 
         // The knob is offset from the pad along the player's rotation, so it shows the direction
         // the force will push.
@@ -226,7 +222,7 @@ public class playerMovement : MonoBehaviour
                 Camera.main.transform.rotation = Quaternion.Lerp(Camera.main.transform.rotation,
                     Quaternion.AngleAxis(this.cabin.rotation, Vector3.forward), 0.2f);
                 var camHop = Vector3.Lerp(Camera.main.transform.position,
-                    (Vector3) (this.cabin.position + (Vector2) Camera.main.transform.up), 0.9f);
+                    this.cabin.position + (Vector2) Camera.main.transform.up, 0.9f);
                 // Keeps the camera at z -10 so the 2D scene stays in front of it.
                 camHop.z = -10;
                 Camera.main.transform.position = camHop;
@@ -362,7 +358,7 @@ public class playerMovement : MonoBehaviour
     public virtual void playerMove(Vector2 mvmt)
     {
         // Input is rotated by the player's rotation so that up on the pad is up on screen.
-        this.rigidBody.AddForce((Vector2) (this.transform.rotation * mvmt * this.speed));
+        this.rigidBody.AddForce(this.transform.rotation * mvmt * this.speed);
         if (mvmt != Vector2.zero)
             this.sprite.transform.localRotation = Quaternion.EulerAngles(0, 0, Mathf.Atan2(mvmt.y, mvmt.x));
     }

@@ -8,10 +8,8 @@ using UnityEngine;
 public class projectile : MonoBehaviour
 {
     public Rigidbody2D rb;
-    public int age;
+    public int age = 100;
     public GameObject splode;
-
-    public projectile() => age = 100;
 
     public virtual void Start()
     {

@@ -4,10 +4,6 @@ using UnityEngine;
 [Serializable]
 public class touchpad : MonoBehaviour
 {
-    public touchpad()
-    {
-    }
-
     public virtual void Start()
     {
     }

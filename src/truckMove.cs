@@ -17,19 +17,12 @@ public class truckMove : MonoBehaviour
     public float smoothing;
     public float turnRange;
     public PhotonView photonView;
-    public int truckHealth;
-    public float hscale;
+    public int truckHealth = 100;
+    public float hscale = 1f;
     public float hdiv;
     public GameObject healthbar;
     public bool isOccupied;
-    public int spawn;
-
-    public truckMove()
-    {
-        truckHealth = 100;
-        hscale = 1f;
-        spawn = 5000;
-    }
+    public int spawn = 5000;
 
     public virtual void Start()
     {
@@ -94,27 +87,25 @@ public class truckMove : MonoBehaviour
             this.enemyCount++;
         }
 
-        if (Input.GetKeyDown(KeyCode.Q)) this.rigidBody.AddForce((Vector2) (this.transform.right * 40000));
+        if (Input.GetKeyDown(KeyCode.Q)) this.rigidBody.AddForce(this.transform.right * 40000);
         // Each wheel is pushed at one unit to its side and one forward of the truck, turned by
         // wheelAngle, so unequal wheel values turn the truck.
         this.rigidBody.AddForceAtPosition(
-            (Vector2)
-            (Quaternion.Euler(0, 0, wheelAngle) * this.transform.up * rightWheel * engine *
-             wheelSpin),
-            (Vector2) (this.transform.right + this.transform.position + this.transform.up));
+            Quaternion.Euler(0, 0, wheelAngle) * this.transform.up * rightWheel * engine *
+            wheelSpin,
+            this.transform.right + this.transform.position + this.transform.up);
         this.rigidBody.AddForceAtPosition(
-            (Vector2)
-            (Quaternion.Euler(0, 0, wheelAngle) * this.transform.up * leftWheel * engine *
-             wheelSpin),
-            (Vector2) (-this.transform.right + this.transform.position + this.transform.up));
+            Quaternion.Euler(0, 0, wheelAngle) * this.transform.up * leftWheel * engine *
+            wheelSpin,
+            -this.transform.right + this.transform.position + this.transform.up);
     }
     [PunRPC]
     public virtual void move(Vector2 mvmt,bool green)
     {
         // Any input with y at zero or above, including pure sideways input, drives forward.
         if (mvmt == Vector2.zero) wheelSpin = Mathf.Lerp(wheelSpin, 0, this.smoothing);
-        else if (!(mvmt.y < 0)) wheelSpin = Mathf.Lerp(wheelSpin, 1, this.smoothing);
-        else if (!(mvmt.y >= 0)) wheelSpin = Mathf.Lerp(wheelSpin, -1, this.smoothing);
+        else if (mvmt.y >= 0) wheelSpin = Mathf.Lerp(wheelSpin, 1, this.smoothing);
+        else if (mvmt.y < 0) wheelSpin = Mathf.Lerp(wheelSpin, -1, this.smoothing);
         // Steering is inverted: positive x steers toward negative angles within turnRange.
         wheelAngle = Mathf.Lerp(wheelAngle, -mvmt.x * turnRange, this.smoothing);
     }
