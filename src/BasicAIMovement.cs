@@ -28,9 +28,6 @@ public class BasicAIMovement : MonoBehaviour
 	{
 		// Set offset in ship's local coordinate system
 		Vector2 offset = new Vector2((float)relativeXOffset,(float)relativeYOffset);
-		float xVelocity, yVelocity;
-		// Get speed
-		xVelocity = player.GetComponent<Rigidbody2D>().velocity.magnitude;
 		//Fetch position: offset position vector
 		Vector3 playerPosition = player.transform.position;
 		Quaternion playerRotation = player.transform.rotation;

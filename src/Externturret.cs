@@ -16,15 +16,12 @@ public class externturret : MonoBehaviour
 	void Update ()
 	{
 	// Rotates the turret in the direction of the mouse
-	Vector3 direction = new Vector3();
-	Transform pj = null;
-	float angle = 0f;
-	direction = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+	Vector3 direction = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 	// Only x and y are used for the aim angle; z is overwritten before use.
 	direction.z = 5.23f;
 	direction.x = direction.x - transform.position.x;
 	direction.y = direction.y - transform.position.y;
-	angle = Mathf.Atan2(direction.y, direction.x)*Mathf.Rad2Deg;
+	float angle = Mathf.Atan2(direction.y, direction.x)*Mathf.Rad2Deg;
 	// Turns at most 2 degrees per frame toward the cursor.
 	transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.Euler(new Vector3(0f, 0f, angle)), 2f);
 	
