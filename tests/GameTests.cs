@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// One test a job, played on the example's "Photon_test" scene.
+// What players do, one test each, played on the example's "Photon_test" scene.
 public class GameTests
 {
     internal static GameObject Player => GameObject.FindGameObjectWithTag("Player");

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameTests;
 
-// Network state passing between two copies, and the rules the jobs rest on.
+// Network state passing between two copies, and the rules the game rests on.
 public class RuleTests
 {
     static PhotonStream Written(System.Action<PhotonStream> write)
